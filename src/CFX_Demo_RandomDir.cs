@@ -1,0 +1,15 @@
+using UnityEngine;
+
+/// <summary>
+/// Each axis gets its own random angle between min and max; equal bounds fix that axis.
+/// </summary>
+public class CFX_Demo_RandomDir : MonoBehaviour
+{
+	public Vector3 min = new Vector3(0f, 0f, 0f);
+	public Vector3 max = new Vector3(0f, 360f, 0f);
+	
+	void Awake()
+	{
+		transform.eulerAngles = new Vector3(Random.Range(min.x, max.x), Random.Range(min.y, max.y), Random.Range(min.z, max.z));
+	}
+}

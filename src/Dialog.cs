@@ -1,0 +1,134 @@
+using UnityEngine;
+using System.Collections;
+
+public class Dialog : Singleton<Dialog>
+{
+    bool Status = false;
+    string backrootname = "DialogBackgroundN_UI Root";
+    string rootname = "";
+    string attchname = "";
+
+    public bool DiarogShoweFlgf = true;
+
+
+
+
+    // Use this for initialization
+    void Awake()
+    {
+        // A duplicate singleton destroys itself, so only the first Dialog survives scene loads.
+        if (this != Singleton<Dialog>.I)
+        {
+            Destroy(gameObject);
+            return;
+        }
+        DontDestroyOnLoad(gameObject);
+        base.Awake();
+    }
+    void Start()
+    {
+
+    }
+
+    void Update()
+    {
+        //中心で無かったら
+        if (Status)
+        {
+            GameObject child =
+              GameObject.Find(rootname);
+            if (child != null)
+            {
+                GameObject parent =
+                    GameObject.Find(attchname);
+
+                Hashtable setting = new Hashtable();
+                setting.Add("x", 1);
+                setting.Add("y", 1);
+                setting.Add("time", 0.5f);
+                setting.Add("oncomplete", "CompleteHandler");
+                setting.Add("oncompletetarget", gameObject);
+                setting.Add("easetype", iTween.EaseType.easeOutBack);
+
+                // The scale tween waits in Update until the loaded dialog root exists, because an
+                // additive load only completes in a later frame.
+                iTween.ScaleTo(parent, setting);
+                Status = false;
+            }
+        }
+    }
+
+    //ダイアログ生成
+    public void SetDialogWindow(string seen, string root, string attch)
+    {
+        // A new dialog is ignored while the previous one is still waiting to open.
+        if (Status)//動き終わってない時に呼ばれたら
+            return;
+
+
+        //ルートの名前が　もしとれていたら
+        if (rootname != "")
+        {
+            if (GameObject.Find(rootname) != null)
+            {
+                Destroy(GameObject.Find(rootname));
+            }
+        }
+
+        DiarogShoweFlgf = false;
+        attchname = attch;
+        rootname = root;
+        // This looks for "DialogBackgroundN_UI_Root" but DellDialogWindow removes
+        // "DialogBackgroundN_UI Root"; the names differ.
+        if (GameObject.Find("DialogBackgroundN_UI_Root") == null)
+        {
+            Application.LoadLevelAdditive("DialogBackgroundN");
+        }
+        Application.LoadLevelAdditive("" + seen);
+        Status = true;
+    }
+
+    void CompleteHandler()
+    {
+        // Play is paused only once the open animation ends; DellDialogWindow or OnDestroy sets the
+        // time scale back to 1.
+        Time.timeScale = 0.0f;
+    }
+
+    public void DellDialogWindowInvoke()
+    {
+        // The close is delayed by a frame so that the button handler that called it can finish
+        // first.
+        Invoke("DellDialogWindow", 0.001f);
+    }
+
+
+    //ダイアログ削除
+    public void DellDialogWindow()
+    {
+        if (rootname != "")
+        {
+            Logger.Log("root name : " + rootname);
+            Destroy(GameObject.Find(rootname));
+            GameObject backroot =
+                GameObject.Find("DialogBackgroundN_UI Root");
+
+            if (backroot != null)
+            {
+                Destroy(backroot);
+            }
+            DiarogShoweFlgf = true;
+            Time.timeScale = 1.0f;
+        }
+
+    }
+
+    void OnDestroy()
+    {
+        if (Time.timeScale != 1.0f)
+        {
+            Logger.Log("タイムスケール修正");
+            Time.timeScale = 1.0f;
+        }
+    }
+}

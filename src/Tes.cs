@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class Tes : MonoBehaviour {
+
+	public void OnButton(){
+		
+	}
+	
+	
+	public void Update(){
+		
+	}
+	
+}
