@@ -21,17 +21,21 @@ public static class Program
         StandIn.Boot("Title");
         StandIn.Frame();
         string line;
-        while ((line = Console.ReadLine()) != null) {
-            line = line.Trim();
-            if (line.Length == 0 || line.StartsWith("#")) continue;
-            Console.WriteLine("> " + line);
-            try {
-                Command(line.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
-            } catch (Exception e) {
-                Console.WriteLine("error: " + e.Message);
-            }
-            StandIn.Frame();
+        while ((line = Console.ReadLine()) != null) Run(line);
+    }
+
+    /// <summary>Plays one typed command, then a frame.</summary>
+    public static void Run(string line)
+    {
+        line = line.Trim();
+        if (line.Length == 0 || line.StartsWith("#")) return;
+        Console.WriteLine("> " + line);
+        try {
+            Command(line.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
+        } catch (Exception e) {
+            Console.WriteLine("error: " + e.Message);
         }
+        StandIn.Frame();
     }
 
     static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }

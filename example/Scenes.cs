@@ -155,6 +155,7 @@ public static class Scenes
 
         // the 2D UI; the play controls are main.controller
         Transform ui = Make("UI Root", null).transform;
+        ui.position = new Vector3(0, 1000, 0); // out of the way of EditMode's taps
         main.ruleLabel = Label("RuleLabel", ui, "");
         main.stokLabel = Label("StockLabel", ui, "");
         main.stageNameLabel = Label("StageLabel", ui, "");

@@ -44,6 +44,7 @@ public class MenuMain : MonoBehaviour
         int child = Common.GetIntFromString( UIButton.current.name );
         state = child;
         if ( child == 1 ) {
+            Singleton<Dialog>.I.DellDialogWindow();
             Singleton<FadeMan>.I.LoadLevel( "StageSelect", 0.5f );
 
         } else if ( child == 2 ) {
