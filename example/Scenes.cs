@@ -62,6 +62,14 @@ public static class Scenes
         return r;
     }
 
+    /// <summary>A panel whose grid of pages is centred one page at a time.</summary>
+    static UICenterOnChild Pager(Transform root)
+    {
+        GameObject pages = Make("Pages", Make("Panel", root).transform);
+        pages.AddComponent<UIGrid>().cellWidth = 1136;
+        return pages.AddComponent<UICenterOnChild>();
+    }
+
     // ---- Title: the persistent singletons and the title UI ----
     static void Title()
     {
@@ -89,11 +97,8 @@ public static class Scenes
     {
         StageSelectMain ss = Make("StageSelect Root", null).AddComponent<StageSelectMain>();
         Transform root = ss.transform;
-        GameObject pages = Make("Pages", Make("Panel", root).transform);
-        UIGrid grid = pages.AddComponent<UIGrid>();
-        grid.cellWidth = 1136;
-        ss.pageParent = pages.transform;
-        ss.centerOnChild = pages.AddComponent<UICenterOnChild>();
+        ss.centerOnChild = Pager(root);
+        ss.pageParent = ss.centerOnChild.transform;
         GameObject page = Make("Page", root);
         Transform pr = Make("Root", page.transform).transform;
         for (int i = 1; i <= 10; i++) {
@@ -268,13 +273,11 @@ public static class Scenes
     {
         HelpMain help = Make("HelpMain_Root", null).AddComponent<HelpMain>();
         Transform root = help.transform;
-        GameObject pages = Make("Pages", Make("Panel", root).transform);
-        UIGrid grid = pages.AddComponent<UIGrid>();
-        grid.cellWidth = 1136;
-        help.centerOnChild = pages.AddComponent<UICenterOnChild>();
+        help.centerOnChild = Pager(root);
+        Transform pages = help.centerOnChild.transform;
         help.objs = new GameObject[3];
         for (int i = 0; i < 3; i++) {
-            help.objs[i] = Make("HelpPage" + (i + 1), pages.transform);
+            help.objs[i] = Make("HelpPage" + (i + 1), pages);
             help.objs[i].transform.localPosition = new Vector3(1136 * i, 0, 0);
             Label("HelpText", help.objs[i].transform, "help page " + (i + 1));
         }

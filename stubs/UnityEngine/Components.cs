@@ -45,8 +45,6 @@ namespace UnityEngine
 
     public static class Physics
     {
-        public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance) { return Raycast(ray.origin, ray.direction, out hit, maxDistance); }
-
         /// <summary>The nearest enabled BoxCollider of an active object on the ray, as an axis-aligned box.</summary>
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance)
         {
@@ -124,13 +122,11 @@ namespace UnityEngine
         [NonSerialized] float stopAt = -1;
 
         public bool isPlaying { get { return stopAt > Time.time; } }
-        public void Play() { Play(true); }
         public void Play(bool withChildren)
         {
             stopAt = Time.time + duration;
             if (withChildren) foreach (ParticleSystem p in Children()) p.Play(false);
         }
-        public void Stop() { Stop(true); }
         public void Stop(bool withChildren)
         {
             stopAt = -1;
@@ -157,28 +153,19 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1;
         public bool loop;
-        public bool mute;
         [NonSerialized] bool playing;
         /// <summary>The names of the clips it was told to play, in order (stand-in only: nothing is heard).</summary>
         public readonly List<string> played = new List<string>();
 
         public bool isPlaying { get { return playing && clip != null && loop; } }
         public void Play() { playing = true; if (clip != null) played.Add(clip.name); }
-        public void Stop() { playing = false; }
         public void PlayOneShot(AudioClip oneShot) { PlayOneShot(oneShot, 1); }
         public void PlayOneShot(AudioClip oneShot, float volumeScale) { if (oneShot != null) played.Add(oneShot.name); }
     }
 
-    public class Texture2D : Object
-    {
-        public int width, height;
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
-    }
-
     public class Sprite : Object
     {
-        public Rect textureRect { get; private set; }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { textureRect = rect }; }
+        public Rect textureRect { get; set; }
     }
 
     public class Font : Object { }

@@ -13,15 +13,14 @@ namespace UnityEngine
         public const float FRAME = 1f / 30f;
         public static float timeScale = 1;
         public static float time { get; private set; }
-        public static float realtimeSinceStartup { get; private set; }
         public static int frameCount { get; private set; }
         public static float deltaTime { get { return FRAME * timeScale; } }
         public static float unscaledDeltaTime { get { return FRAME; } }
-        internal static void Advance() { time += deltaTime; realtimeSinceStartup += FRAME; frameCount++; }
-        internal static void Restart() { time = 0; realtimeSinceStartup = 0; frameCount = 0; timeScale = 1; }
+        internal static void Advance() { time += deltaTime; frameCount++; }
+        internal static void Restart() { time = 0; frameCount = 0; timeScale = 1; }
     }
 
-    public enum KeyCode { None, Return, Escape, Space, UpArrow, DownArrow, RightArrow, LeftArrow }
+    public enum KeyCode { None, UpArrow, DownArrow, RightArrow, LeftArrow }
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
     public struct Touch
@@ -45,9 +44,7 @@ namespace UnityEngine
         static Vector3 lastMouse;
 
         public static bool GetKeyDown(KeyCode key) { return current.keys.Contains(key); }
-        public static bool GetKey(KeyCode key) { return current.keys.Contains(key); }
         public static bool GetMouseButtonDown(int button) { return button == 0 && current.mouseDown; }
-        public static bool GetMouseButton(int button) { return button == 0 && current.mouseDown; }
         public static Vector3 mousePosition { get { if (current.mouseDown) lastMouse = current.mouse; return lastMouse; } }
         public static int touchCount { get { return current.touches.Length; } }
         public static Touch[] touches { get { return (Touch[])current.touches.Clone(); } }
@@ -118,14 +115,6 @@ namespace UnityEngine
         }
         public static string GetString(string key) { return GetString(key, string.Empty); }
         public static void SetString(string key, string value) { Values[key] = value; }
-        public static int GetInt(string key, int defaultValue)
-        {
-            int v;
-            return int.TryParse(GetString(key, null), out v) ? v : defaultValue;
-        }
-        public static void SetInt(string key, int value) { Values[key] = value.ToString(); }
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteAll() { Values.Clear(); }
         public static void Save()
         {
             Directory.CreateDirectory(Application.persistentDataPath);

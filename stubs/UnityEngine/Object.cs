@@ -38,7 +38,6 @@ namespace UnityEngine
             if (go != null) go.transform.root.gameObject.persistent = true;
         }
         public static Object Instantiate(Object original) { return StandIn.Clone(original); }
-        public static T Instantiate<T>(T original) where T : Object { return (T)StandIn.Clone(original); }
         public static Object FindObjectOfType(Type type)
         {
             foreach (GameObject go in StandIn.objects)
@@ -47,7 +46,6 @@ namespace UnityEngine
                         if (type.IsInstanceOfType(c) && !c.destroyed) return c;
             return null;
         }
-        public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
     }
 
     public sealed class GameObject : Object
@@ -143,11 +141,6 @@ namespace UnityEngine
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver! (" + name + ")");
         }
-        public void BroadcastMessage(string methodName, object value, SendMessageOptions options)
-        {
-            SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-            foreach (Transform child in transform.children.ToArray()) child.gameObject.BroadcastMessage(methodName, value, options);
-        }
 
         public static GameObject Find(string name)
         {
@@ -213,9 +206,6 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         public void Invoke(string methodName, float time) { StandIn.invokes.Add(new StandIn.Pending { owner = this, method = methodName, due = Time.time + time }); }
-        public void CancelInvoke() { StandIn.invokes.RemoveAll(p => p.owner == this); }
-        public void CancelInvoke(string methodName) { StandIn.invokes.RemoveAll(p => p.owner == this && p.method == methodName); }
-        public bool IsInvoking(string methodName) { return StandIn.invokes.Exists(p => p.owner == this && p.method == methodName); }
 
         public Coroutine StartCoroutine(IEnumerator routine) { return StandIn.StartRoutine(this, routine, null); }
         public Coroutine StartCoroutine(string methodName)
@@ -223,9 +213,6 @@ namespace UnityEngine
             MethodInfo m = StandIn.FindMethod(GetType(), methodName, 0);
             return StandIn.StartRoutine(this, (IEnumerator)m.Invoke(this, null), methodName);
         }
-        public void StopCoroutine(string methodName) { StandIn.routines.RemoveAll(r => r.owner == this && r.method == methodName); }
-        public void StopAllCoroutines() { StandIn.routines.RemoveAll(r => r.owner == this); }
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class YieldInstruction { }
