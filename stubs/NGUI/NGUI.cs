@@ -33,13 +33,6 @@ public class EventDelegate
 		if (list == null) return;
 		foreach (EventDelegate d in list.ToArray()) d.Execute();
 	}
-
-	public static EventDelegate Add(List<EventDelegate> list, Callback call)
-	{
-		EventDelegate d = new EventDelegate(call);
-		list.Add(d);
-		return d;
-	}
 }
 
 public class UIWidget : MonoBehaviour
@@ -191,19 +184,16 @@ public class UICenterOnChild : MonoBehaviour
 public class UIGrid : MonoBehaviour
 {
 	public float cellWidth = 200f;
-	public float cellHeight = 200f;
-	public int maxPerLine;
 
-	// 有効な子を順に左から maxPerLine 個ずつ、行は下へ
+	// 有効な子を順に左から一列に並べる
 	public void Reposition()
 	{
-		int x = 0, y = 0;
+		int x = 0;
 		for (int i = 0; i < transform.childCount; i++)
 		{
 			Transform t = transform.GetChild(i);
 			if (!t.gameObject.activeSelf) continue;
-			t.localPosition = new Vector3(cellWidth * x, -cellHeight * y, t.localPosition.z);
-			if (++x >= maxPerLine && maxPerLine > 0) { x = 0; y++; }
+			t.localPosition = new Vector3(cellWidth * x++, 0f, t.localPosition.z);
 		}
 	}
 }

@@ -7,7 +7,7 @@ using UnityEngine;
 
 namespace Unibill
 {
-	public enum UnibillState { SUCCESS, SUCCESS_WITH_ERRORS, CRITICAL_ERROR }
+	public enum UnibillState { SUCCESS, CRITICAL_ERROR }
 	public enum PurchaseFailureReason { ItemAlreadyOwned, UserCancelled, Unknown }
 
 	public class PurchasableItem

@@ -207,16 +207,16 @@ namespace UnityEngine
     {
         public void Invoke(string methodName, float time) { StandIn.invokes.Add(new StandIn.Pending { owner = this, method = methodName, due = Time.time + time }); }
 
-        public Coroutine StartCoroutine(IEnumerator routine) { return StandIn.StartRoutine(this, routine, null); }
+        public Coroutine StartCoroutine(IEnumerator routine) { return StandIn.StartRoutine(this, routine); }
         public Coroutine StartCoroutine(string methodName)
         {
             MethodInfo m = StandIn.FindMethod(GetType(), methodName, 0);
-            return StandIn.StartRoutine(this, (IEnumerator)m.Invoke(this, null), methodName);
+            return StandIn.StartRoutine(this, (IEnumerator)m.Invoke(this, null));
         }
     }
 
     public class YieldInstruction { }
-    public sealed class Coroutine : YieldInstruction { internal bool done; }
+    public sealed class Coroutine : YieldInstruction { }
     public sealed class WaitForSeconds : YieldInstruction
     {
         internal float seconds;

@@ -14,8 +14,8 @@ namespace UnityEngine
         internal class Pending { public MonoBehaviour owner; public string method; public float due; }
         internal class Routine
         {
-            public MonoBehaviour owner; public string method; public IEnumerator body;
-            public float due; public int frame; public Coroutine handle; public Coroutine waitFor;
+            public MonoBehaviour owner; public IEnumerator body;
+            public float due; public int frame;
         }
 
         internal static readonly List<GameObject> objects = new List<GameObject>();
@@ -105,7 +105,7 @@ namespace UnityEngine
             foreach (Pending p in invokes.ToArray())
                 if (p.due <= Time.time + 0.00001f && invokes.Remove(p) && p.owner != null) Call(p.owner, p.method, null, false);
             foreach (Routine r in routines.ToArray())
-                if (routines.Contains(r) && (r.waitFor != null ? r.waitFor.done : r.frame < Time.frameCount && r.due <= Time.time + 0.00001f)) Step(r);
+                if (routines.Contains(r) && r.frame < Time.frameCount && r.due <= Time.time + 0.00001f) Step(r);
             foreach (MonoBehaviour b in live) if (Runs(b)) Call(b, "LateUpdate", null, false);
             EndOfFrame();
             Time.Advance();
@@ -263,7 +263,7 @@ namespace UnityEngine
             try {
                 object result = m.Invoke(target, args);
                 if (result is IEnumerator && m.ReturnType == typeof(IEnumerator) && target is MonoBehaviour)
-                    StartRoutine((MonoBehaviour)target, (IEnumerator)result, name);
+                    StartRoutine((MonoBehaviour)target, (IEnumerator)result);
             } catch (TargetInvocationException e) {
                 Debug.LogError(e.InnerException.GetType().Name + ": " + e.InnerException.Message + " (" + target.GetType().Name + "." + name + ")\n" + e.InnerException.StackTrace);
             }
@@ -276,12 +276,12 @@ namespace UnityEngine
             try { return System.Convert.ChangeType(value, type); } catch (Exception) { return value; }
         }
 
-        internal static Coroutine StartRoutine(MonoBehaviour owner, IEnumerator body, string method)
+        internal static Coroutine StartRoutine(MonoBehaviour owner, IEnumerator body)
         {
-            Routine r = new Routine { owner = owner, body = body, method = method, handle = new Coroutine() };
+            Routine r = new Routine { owner = owner, body = body };
             routines.Add(r);
             Step(r);
-            return r.handle;
+            return new Coroutine();
         }
 
         static void Step(Routine r)
@@ -289,11 +289,10 @@ namespace UnityEngine
             bool more;
             try { more = r.body.MoveNext(); }
             catch (Exception e) { Debug.LogError(e.GetType().Name + ": " + e.Message + " (coroutine of " + r.owner.GetType().Name + ")\n" + e.StackTrace); more = false; }
-            if (!more) { routines.Remove(r); r.handle.done = true; return; }
+            if (!more) { routines.Remove(r); return; }
             object y = r.body.Current;
             r.frame = Time.frameCount;
             r.due = y is WaitForSeconds ? Time.time + ((WaitForSeconds)y).seconds : 0;
-            r.waitFor = y as Coroutine;
         }
 
         /// <summary>Instantiate: a deep copy of the object tree; references inside it point at the copy.</summary>

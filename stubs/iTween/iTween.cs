@@ -7,8 +7,8 @@ using UnityEngine;
 
 public class iTween : MonoBehaviour
 {
-	public enum EaseType { linear, easeInCubic, easeOutCubic, easeOutExpo, easeOutBack }
-	public enum LoopType { none, loop, pingPong }
+	public enum EaseType { linear, easeInCubic, easeOutExpo, easeOutBack }
+	public enum LoopType { none, pingPong }
 	enum Kind { Move, Scale, Value }
 
 	Kind kind;
@@ -92,15 +92,14 @@ public class iTween : MonoBehaviour
 		if (!started) Begin();
 		float p = time > 0f ? clock / time : 1f;
 		bool done = loop == LoopType.none && p >= 1f - 1e-4f;
-		// 往復・繰り返しは区切りごとに端の値をちょうど渡す
-		if (loop != LoopType.none && Mathf.FloorToInt(p) > legs)
+		// 往復は区切りごとに端の値をちょうど渡す
+		if (loop == LoopType.pingPong && Mathf.FloorToInt(p) > legs)
 		{
 			legs = Mathf.FloorToInt(p);
-			Apply(loop == LoopType.pingPong && legs % 2 == 0 ? 0f : 1f);
+			Apply(legs % 2 == 0 ? 0f : 1f);
 			return;
 		}
 		if (done) p = 1f;
-		else if (loop == LoopType.loop) p -= Mathf.FloorToInt(p);
 		else if (loop == LoopType.pingPong) { int n = Mathf.FloorToInt(p); p -= n; if (n % 2 == 1) p = 1f - p; }
 		Apply(done ? 1f : Ease(ease, p));
 		if (!done) return;
@@ -142,7 +141,6 @@ public class iTween : MonoBehaviour
 		switch (t)
 		{
 			case EaseType.easeInCubic: return v * v * v;
-			case EaseType.easeOutCubic: v -= 1f; return v * v * v + 1f;
 			case EaseType.easeOutExpo: return 1f - (float)Math.Pow(2, -10 * v);
 			case EaseType.easeOutBack: v -= 1f; return v * v * ((s + 1f) * v + s) + 1f;
 			default: return v;
