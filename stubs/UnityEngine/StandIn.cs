@@ -169,7 +169,7 @@ namespace UnityEngine
 
         static void DestroyTree(GameObject go, bool detach)
         {
-            if (go.activeInHierarchy && go.Live) Disable(go);
+            if (detach && go.activeInHierarchy && go.Live) Disable(go);
             foreach (Transform child in go.transform.children.ToArray()) DestroyTree(child.gameObject, false);
             foreach (Component c in go.components.ToArray()) {
                 if (c.awoken && c is MonoBehaviour) Call(c, "OnDestroy", null, false);
