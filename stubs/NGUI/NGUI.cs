@@ -1,31 +1,19 @@
 // Stand-in for NGUI (a UI library, not served by any registry): only the members the game calls.
 using System.Collections.Generic;
-using System.Reflection;
-using System.Runtime.ExceptionServices;
 using UnityEngine;
 
 public class EventDelegate
 {
-	public delegate void Callback();
 	MonoBehaviour mTarget;
 	string mMethod;
-	Callback mCallback;
 
 	public EventDelegate(MonoBehaviour target, string methodName) { mTarget = target; mMethod = methodName; }
-	public EventDelegate(Callback call) { mCallback = call; }
 
-	// 引数は既定値で呼ぶ
+	// エンジンのメッセージと同じく名前で呼ぶ (引数は既定値)
 	public void Execute()
 	{
-		if (mCallback != null) { mCallback(); return; }
-		if (mTarget == null) return;
-		MethodInfo m = mTarget.GetType().GetMethod(mMethod, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-		if (m == null) { Debug.LogError("EventDelegate: no method " + mMethod + " on " + mTarget.GetType().Name); return; }
-		ParameterInfo[] ps = m.GetParameters();
-		object[] args = new object[ps.Length];
-		for (int i = 0; i < ps.Length; i++) args[i] = ps[i].HasDefaultValue ? ps[i].DefaultValue : null;
-		try { m.Invoke(mTarget, args); }
-		catch (TargetInvocationException e) { ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
+		if (mTarget != null && !StandIn.Call(mTarget, mMethod, null, false))
+			Debug.LogError("EventDelegate: no method " + mMethod + " on " + mTarget.GetType().Name);
 	}
 
 	public static void Execute(List<EventDelegate> list)
