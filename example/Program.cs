@@ -5,7 +5,7 @@ using UnityEngine;
 
 /// <summary>
 /// The start: does what Unity's player does. It registers the scenes, loads "Title" and plays
-/// one typed command a line (see DESIGN.md, "The start"), running a frame after each.
+/// one typed command a line (the commands are listed in README.md), running a frame after each.
 /// Environment GAME_SAVE_DIR (or the first argument) is the folder for PlayerPrefs.
 /// </summary>
 public static class Program

@@ -90,6 +90,7 @@ public static class Scenes
         for (int i = 1; i <= 10; i++) Button("Stage" + i, stages.transform, title, "OnButtonStage");
         stages.SetActive(false);
         title.Panels = new GameObject[] { main, stages };
+        Make("AdImobileBanner", null, typeof(AdImobileBanner));
     }
 
     // ---- StageSelect: pages of ten stage buttons made from a template ----
@@ -110,6 +111,7 @@ public static class Scenes
         ss.btn = new UIButton[] { Button("PageNext1", root, ss, "OnButtonPage"), Button("PagePrev2", root, ss, "OnButtonPage") };
         Button("Help3", root, ss, "OnButtonScene");
         Button("Buy4", root, ss, "OnButtonScene");
+        Make("AdImobileBanner", null, typeof(AdImobileBanner));
     }
 
     // ---- BlockMain: one stage ----
@@ -202,7 +204,7 @@ public static class Scenes
         foreach (string tag in new string[] { "ClearParticle", "MissParticle" }) {
             GameObject p = Make(tag, parts.transform, typeof(ParticleAnimation));
             p.tag = tag;
-            for (int i = 0; i < 2; i++) Make(tag + "System" + i, p.transform, typeof(ParticleSystem)).SetActive(false);
+            for (int i = 0; i < 2; i++) Make(tag + "System" + i, p.transform, typeof(ParticleSystem), typeof(CFX_ShurikenThreadFix)).SetActive(false);
         }
     }
 

@@ -363,6 +363,7 @@ public class Main : MonoBehaviour {
         loadFlg = true;
     }
     void CreateEdit() {
+        stageData = new StageMaster.StageData( stage );
         count = 100;
         goalType = GoalType.TATE;
         for ( int z = 0; z < EDIT_STAGE_HEIGHT; z++ ) {

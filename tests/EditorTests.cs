@@ -11,7 +11,7 @@ public class EditorTests : GameTest
     [Fact]
     public void EditOpensTheEditorOverAnEmptyGrid()
     {
-        Play("click Edit", "wait 1");
+        Assert.DoesNotContain("Exception", Play("click Edit", "wait 1"));
         Assert.Equal(new[] { "BlockMain", "EditMode" }, StandIn.Scenes);
         Assert.Equal(200, M.FieldParent.childCount);
         Assert.Equal("None", Cell(19, 9).name);

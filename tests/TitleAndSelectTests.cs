@@ -9,7 +9,7 @@ public class TitleAndSelectTests : GameTest
     [Fact]
     public void StartOpensTheStageSelect()
     {
-        Play("click Start", "wait 2");
+        Assert.Contains("YOUR_BANNER_SPOT_ID", Play("click Start", "wait 2"));
         Assert.Equal(new[] { "StageSelect" }, StandIn.Scenes);
         Assert.True(On("Stage1"));
         Assert.False(On("Stage2"));
