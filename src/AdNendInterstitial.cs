@@ -16,9 +16,6 @@ public class AdNendInterstitial : MonoBehaviour{
 		//API KEY、SPOT ID は「管理画面 > メディア設定 > メディア情報 （https://adnex.nend.net/media/mediaview）」で確認できます。
 		NendAdInterstitial.Instance.Load ("YOUR_NEND_API_KEY", "YOUR_NEND_SPOT_ID");
 
-		//SPOTのステイタス取得
-		NendAdInterstitial.Instance.AdLoaded += OnFinishLoadInterstitialAd;
-
 	}
 
 	public void OnDestroy(){

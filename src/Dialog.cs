@@ -78,9 +78,8 @@ public class Dialog : Singleton<Dialog>
         DiarogShoweFlgf = false;
         attchname = attch;
         rootname = root;
-        // This looks for "DialogBackgroundN_UI_Root" but DellDialogWindow removes
-        // "DialogBackgroundN_UI Root"; the names differ.
-        if (GameObject.Find("DialogBackgroundN_UI_Root") == null)
+        // 背景がまだ無ければ読み込む（閉じる側は同じ名前の背景を消す）
+        if (GameObject.Find(backrootname) == null)
         {
             Application.LoadLevelAdditive("DialogBackgroundN");
         }
@@ -98,8 +97,14 @@ public class Dialog : Singleton<Dialog>
     public void DellDialogWindowInvoke()
     {
         // The close is delayed by a frame so that the button handler that called it can finish
-        // first.
-        Invoke("DellDialogWindow", 0.001f);
+        // first. A coroutine waits the frame even while the open dialog holds the time scale at 0.
+        StartCoroutine(DellDialogWindowNextFrame());
+    }
+
+    IEnumerator DellDialogWindowNextFrame()
+    {
+        yield return null;
+        DellDialogWindow();
     }
 
 
@@ -115,6 +120,8 @@ public class Dialog : Singleton<Dialog>
 
             if (backroot != null)
             {
+                // 同じフレームで次のダイアログが背景を探しても見つからないよう、先に非表示にする
+                backroot.SetActive(false);
                 Destroy(backroot);
             }
             DiarogShoweFlgf = true;

@@ -157,6 +157,7 @@ public class FadeMan : Singleton<FadeMan> {
 		Logger.Log("TransThis");
 		
 		// This only fades in, starting from fully opaque.
+		fadeSprite.enabled = true;
 		fadeAlpha = 1;
 		isLoading = false;
 		isFading = true;

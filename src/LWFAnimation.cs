@@ -58,7 +58,7 @@ public class LWFAnimation : MonoBehaviour
 			
 		// 背景の追加
 
-		if (GameObject.Find("DialogBackgroundN_UI_Root") == null)
+		if (GameObject.Find("DialogBackgroundN_UI Root") == null)
 		{
 			// シーンの追加。なので、LoadLevelしてはならない。
 			Application.LoadLevelAdditive("DialogBackgroundN");
@@ -115,6 +115,8 @@ public class LWFAnimation : MonoBehaviour
             GameObject go = GameObject.Find("DialogBackgroundN_UI Root");
             if (go != null)
             {
+                // 次の再生やコールバックが開くダイアログが背景を読み直せるよう、先に非表示にする
+                go.SetActive(false);
                 Destroy(go);
             }
             Logger.Log("ForceDelete");

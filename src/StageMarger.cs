@@ -6,9 +6,9 @@ public class StageMarger : MonoBehaviour {
 		GameDataMan storageMan = Singleton<GameDataMan>.I;
 		StageMaster marger = new StageMaster();
 		int count = 1;
-		// Reads slots 0 to 99 and renumbers every stage from 1 in the order read, so IDs come out
+		// Reads slots 0 to 98 and renumbers every stage from 1 in the order read, so IDs come out
 		// unique and consecutive.
-		for(int i=0; i<100; i++){
+		for(int i=0; i<99; i++){
 			StageMaster master = storageMan.LoadData<StageMaster>(GameDataMan.DATA_TAG.STAGE_MASTER,false,""+i);
 			if(master!=null){
 				foreach(StageMaster.StageData stage in master.stageData){
@@ -18,8 +18,7 @@ public class StageMarger : MonoBehaviour {
 				}
 			}
 		}	
-		// The merged result goes to slot 99, which is also read above, so a rerun includes an
-		// earlier merge.
+		// The merged result goes to slot 99, which is not read above, so a rerun gives the same result.
 		storageMan.SaveData<StageMaster>(marger ,GameDataMan.DATA_TAG.STAGE_MASTER , false, ""+99);
 	}
 

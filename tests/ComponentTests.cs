@@ -51,15 +51,17 @@ public class ComponentTests : GameTest
     public void LWFAnimationQueuesASecondFlashUntilTheFirstEnds()
     {
         LWFAnimation lwf = Make("F", typeof(BoxCollider), typeof(UIButton)).AddComponent<LWFAnimation>();
+        Application.LoadLevelAdditive("DialogBackgroundN"); // a background already up is used, not doubled
+        StandIn.Frame();
         string ended = "";
         Assert.True(lwf.PlayFlashAnimation("A", n => ended += "A"));
         Assert.False(lwf.PlayFlashAnimation("B", n => ended += "B"));
         Play("wait 0.1", "key Up", "wait 0.1");
         Assert.Equal("A", ended);
-        Assert.True(lwf.isPlaying);
+        Assert.True(lwf.isPlaying && Has("DialogBackgroundN_UI Root"));
         Play("wait 0.1", "key Up", "wait 0.1");
         Assert.Equal("AB", ended);
-        Assert.False(lwf.isPlaying);
+        Assert.False(lwf.isPlaying || Has("DialogBackgroundN_UI Root"));
     }
 
     [Fact]

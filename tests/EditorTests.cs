@@ -81,10 +81,10 @@ public class EditorTests : GameTest
     {
         Write("0", "5 50 0: 1", "2 20 0: 1");
         Write("3", "1 30 0: 1");
-        Play("click Edit", "wait 1", "click Marge");
+        Play("click Edit", "wait 1", "click Marge", "click Marge");
         StageMaster m = Read("99");
-        Assert.Equal(new[] { 50, 20, 30, 10, 12, 14 }, m.stageData.Select(d => d.count));
-        Assert.Equal(new[] { 1, 2, 3, 4, 5, 6 }, m.stageData.Select(d => d.stageID));
+        Assert.Equal(new[] { 50, 20, 30 }, m.stageData.Select(d => d.count));
+        Assert.Equal(new[] { 1, 2, 3 }, m.stageData.Select(d => d.stageID));
         Play("click Sort");
         Assert.Equal(new[] { 2, 5 }, Read("99").stageData.Select(d => d.stageID));
     }

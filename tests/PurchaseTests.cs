@@ -14,6 +14,14 @@ public class PurchaseTests : GameTest
         Play("wait 1");
         Assert.False(Has("Lorde_UI_Root"));
         Assert.Contains("¥120", Text("PriceLabel"));
+        // a billing answer that comes after the loading dialog has paused the game still closes it
+        StagePurchaseMain shop = (StagePurchaseMain)Object.FindObjectOfType(typeof(StagePurchaseMain));
+        Singleton<Dialog>.I.SetDialogWindow("PopUpLorde", "Lorde_UI_Root", "Lorde_Panel");
+        Play("wait 1");
+        shop.onBillerReady2(Unibill.UnibillState.SUCCESS, Unibill.Unibiller.AllPurchasableItems);
+        Play("wait 0.2");
+        Assert.False(Has("Lorde_UI_Root"));
+        Assert.Equal(1, Time.timeScale);
         Play("click ButtonBack1", "wait 2");
         Assert.Equal(new[] { "Title" }, StandIn.Scenes);
     }
@@ -27,6 +35,15 @@ public class PurchaseTests : GameTest
         Assert.False(Has("PopUP_UI_Root"));
         Assert.Contains("ステージを購入していません。", Play("click ButtonRestore3", "wait 1", "look"));
         Assert.False(PD.BuyStage);
+        // a failed billing start swaps the loading dialog for the error one in the same frame, over
+        // a new background
+        Singleton<Dialog>.I.SetDialogWindow("PopUpLorde", "Lorde_UI_Root", "Lorde_Panel");
+        Play("wait 1");
+        ((StagePurchaseMain)Object.FindObjectOfType(typeof(StagePurchaseMain))).onBillerReady2(Unibill.UnibillState.CRITICAL_ERROR, new Unibill.PurchasableItem[0]);
+        Play("wait 1");
+        Assert.True(Has("PopUP_UI_Root") && Has("DialogBackgroundN_UI Root") && !Has("Lorde_UI_Root"));
+        Play("click OK1", "wait 2");
+        Assert.Equal(new[] { "Title" }, StandIn.Scenes);
     }
 
     [Fact]

@@ -18,7 +18,7 @@ public class TitleAndSelectTests : GameTest
     [Fact]
     public void HelpPagesToTheEndAndBack()
     {
-        Play("click Help", "wait 1");
+        Play("click Help", "wait 1", "click Help", "wait 1"); // reopened over the same background
         Assert.False(On("Prev2"));
         Play("click Next1", "wait 0.2", "click Next1", "wait 0.2");
         Assert.False(On("Next1"));
