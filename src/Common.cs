@@ -18,7 +18,7 @@ public static class Common
     {
         // Keeps only the digits, so "Item12" becomes 12 and "a1b2" becomes 12; a name with no
         // digits gives an empty string and int.Parse throws.
-        System.Text.RegularExpressions.Regex r = new System.Text.RegularExpressions.Regex("[^0-9]");
+        Regex r = new Regex("[^0-9]");
         //replaceでマッチしたものを置換
         string result = r.Replace(text, string.Empty);
         return int.Parse(result);
@@ -33,7 +33,7 @@ public static class Common
     {
         // With IgnoreCase this keeps both upper and lower ASCII letters, so "Enemy_03" returns
         // "Enemy".
-        System.Text.RegularExpressions.Regex r = new System.Text.RegularExpressions.Regex("[^A-Z]", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+        Regex r = new Regex("[^A-Z]", RegexOptions.IgnoreCase);
 
         //replaceでマッチしたものを置換
         string result = r.Replace(text, string.Empty);
@@ -167,8 +167,8 @@ public static class Common
         {
             // The size is rounded up, so a 33 px texture at rate 0.5 becomes 17 rather than 16.
             _ui2dsp.SetDimensions(
-              Mathf.CeilToInt((float)(_ui2dsp.sprite2D.textureRect.width * rate)),
-              Mathf.CeilToInt((float)(_ui2dsp.sprite2D.textureRect.height * rate))
+              Mathf.CeilToInt(_ui2dsp.sprite2D.textureRect.width * rate),
+              Mathf.CeilToInt(_ui2dsp.sprite2D.textureRect.height * rate)
             );
         }
     }

@@ -116,7 +116,7 @@ public class Dialog : Singleton<Dialog>
             Logger.Log("root name : " + rootname);
             Destroy(GameObject.Find(rootname));
             GameObject backroot =
-                GameObject.Find("DialogBackgroundN_UI Root");
+                GameObject.Find(backrootname);
 
             if (backroot != null)
             {

@@ -69,8 +69,8 @@ public class StageSelectMain : MonoBehaviour {
 			stage += 9;
 		}
 		
-		page = sm.stageData.Count/10;
-		if( sm.stageData.Count%10 > 0 ){
+		page = sm.stageData.Count/MaxPageStage;
+		if( sm.stageData.Count%MaxPageStage > 0 ){
 			page++;
 		}
 		
