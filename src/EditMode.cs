@@ -101,14 +101,12 @@ public class EditMode : MonoBehaviour {
         return true;
     }
 	public void OnButtonArrowClick(){
-		int num = Common.GetIntFromString (UIButton.current.name);
-		select = num;
+		select = Common.GetIntFromString (UIButton.current.name);
 		SetButtonToggle (buttonParent, true);
 		UIButton.current.isEnabled = false;
 	}
 	public void OnButtonClick(){
-		int num = Common.GetIntFromString (UIButton.current.name);
-		select = num;
+		select = Common.GetIntFromString (UIButton.current.name);
 		SetButtonToggle (buttonSubParent, true);
 		UIButton.current.isEnabled = false;
 	}
@@ -131,13 +129,12 @@ public class EditMode : MonoBehaviour {
 	/// Hides by moving the panel to y = -1000 instead of deactivating it; x and z are kept.
 	/// </summary>
 	void SetActive(GameObject obj, bool flg){
-		Vector3 tmp = new Vector3();
-		tmp = obj.transform.localPosition;
-		float num = 0f;
+		Vector3 tmp = obj.transform.localPosition;
+		float y = 0f;
 		if(!flg){
-			num = -1000f;
+			y = -1000f;
 		}
-		tmp.y = num;
+		tmp.y = y;
 		obj.transform.localPosition = tmp;
 	}
 
@@ -259,8 +256,7 @@ public class EditMode : MonoBehaviour {
 	}
 
 	public void OnChangePullDown(){
-		int num = Common.GetIntFromString (UIPopupList.current.value);
-		main.stage = num; 
+		main.stage = Common.GetIntFromString (UIPopupList.current.value);
 		main.Load ();
 		playCountLabel.text = "" + main.count;
 
@@ -271,8 +267,7 @@ public class EditMode : MonoBehaviour {
 		SetButtonToggle (buttonBallParent, true);
 	}
 	public void OnChangeCountLabel(){
-		int num = Common.GetIntFromString (playCountLabel.text);
-		main.count = num;
+		main.count = Common.GetIntFromString (playCountLabel.text);
 	}
 
 	public void OnChangeRulePullDown(){
@@ -286,7 +281,6 @@ public class EditMode : MonoBehaviour {
 	}
 	void OnLoadGoal(){
 		int num = (int)main.goalType;
-		int count = main.count;
 		// goalType must be a valid index into popup.items.
 		popup.value =  popup.items[num];
 	}

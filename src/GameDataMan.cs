@@ -168,7 +168,6 @@ public class GameDataMan : Singleton<GameDataMan>
             // the Resources/Data folder exists.
             string filepath = Application.dataPath + "/Resources/Data/" + fileName;
             Logger.Log(filepath);
-            FileInfo fio = new FileInfo(filepath);
             StreamWriter stw = new StreamWriter(filepath, false, Encoding.Unicode);
             stw.WriteLine(json);
             stw.Flush();

@@ -63,7 +63,7 @@ public class MenuMain : MonoBehaviour
 
     public void FinishKeyMoveMode() {
         Singleton<SoundMan>.I.PlaySE( "OK", 1 );
-        float num = 130;
+        float margin = 130;
         state = 0;
         // NGUI coordinates assume a 640-unit-tall screen, so width in UI units is the screen width
         // divided by height/640. Example: 1136x640 gives 1136 units, so x is kept within ±438.
@@ -72,7 +72,7 @@ public class MenuMain : MonoBehaviour
         var keyPos = moveKeyPanel.localPosition;
         // The 130-unit margin keeps the key panel inside the screen edges; y is held between -195
         // and 120.
-        keyPos.x = Mathf.Clamp( keyPos.x, -fW / 2.0f + num, fW / 2.0f - num );
+        keyPos.x = Mathf.Clamp( keyPos.x, -fW / 2.0f + margin, fW / 2.0f - margin );
         keyPos.y = Mathf.Clamp( keyPos.y, -195, 120 );
         moveKeyPanel.transform.localPosition = keyPos;
         targetKeyPanel.localPosition = keyPos;
