@@ -201,6 +201,7 @@ public class StagePurchaseMain : MonoBehaviour {
 		data.TypeFlg = 1;
 		data.title = "エラー";
 		data.text  = message;
+		PopUP.CallOKButton      call = new PopUP.CallOKButton(OnClose);
 		data.Ok   = null;
 		data.Ng   = null;
 		Singleton<GameDataMan>.I.SetData<PopUP.PopUPData>(data, GameDataMan.DATA_TAG.POPUPDATA);
@@ -241,6 +242,7 @@ public class StagePurchaseMain : MonoBehaviour {
 				buyflg = true;
 				Logger.Log("OnButton buyflg: " + buyflg );
 				
+				int count = 0;
 				Singleton<UnibillSys>.I.BuyItem( Singleton<UnibillSys>.I.PURCHASE_STAGE_ID, onPurchased ,onCancelled ,onDeferred ,onFailed);
 			}
 			//リストア
@@ -278,6 +280,7 @@ public class StagePurchaseMain : MonoBehaviour {
 		data.TypeFlg = 1;
 		data.title = "リストア";
 		data.text  = message;
+		PopUP.CallOKButton      call = new PopUP.CallOKButton(OnClose);
 		data.Ok   = null;
 		data.Ng   = null;
 		Singleton<GameDataMan>.I.SetData<PopUP.PopUPData>(data, GameDataMan.DATA_TAG.POPUPDATA);
